@@ -1,0 +1,28 @@
+// Stand-in for the application server: hosts KGnWayudService at
+// net.tcp://localhost:<port>/IKGnWayudWCF until the process is stopped.
+using KGnWayudBD.ServiceReference;
+using System;
+using System.ServiceModel;
+using System.Threading;
+namespace AppServer
+{
+    public static class Program
+    {
+        public static ServiceHost Start(int port)
+        {
+            ServiceHost host = new ServiceHost(typeof(KGnWayudService));
+            host.AddServiceEndpoint(typeof(IKGnWayudWCF), new NetTcpBinding(SecurityMode.None),
+                "net.tcp://localhost:" + port + "/IKGnWayudWCF");
+            host.Open();
+            return host;
+        }
+
+        public static void Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8090;
+            Start(port);
+            Console.WriteLine("AppServer listening at net.tcp://localhost:" + port + "/IKGnWayudWCF");
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+}

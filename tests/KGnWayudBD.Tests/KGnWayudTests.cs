@@ -1,0 +1,234 @@
+using KGnWayudBD;
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.ServiceModel;
+using Xunit;
+namespace KGnWayudBD.Tests
+{
+    public sealed class ServerFixture : IDisposable
+    {
+        public readonly int Port = FreePort();
+        public readonly ServiceHost Host;
+
+        public ServerFixture()
+        {
+            Host = AppServer.Program.Start(Port);
+        }
+
+        public static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            Host.Close();
+        }
+    }
+
+    public class KGnWayudTests : IClassFixture<ServerFixture>
+    {
+        readonly ServerFixture server;
+        object owner;
+
+        public KGnWayudTests(ServerFixture server)
+        {
+            this.server = server;
+        }
+
+        static KGnWayud LoggedIn(int port)
+        {
+            KGnWayud client = new KGnWayud();
+            client.Set_Appserver("localhost", port.ToString());
+            object dataOut;
+            string error;
+            Assert.Equal(0, client.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
+            return client;
+        }
+
+        [Fact]
+        public void ProgramLogin_returns_the_servers_code_and_data()
+        {
+            KGnWayud client = new KGnWayud();
+            client.Set_Appserver("localhost", server.Port.ToString());
+            object dataOut;
+            string error;
+            Assert.Equal(0, client.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
+            Assert.Equal(new object[] { "ana" }, dataOut);
+        }
+
+        [Fact]
+        public void ProgramLogin_reports_a_refused_login_and_a_transport_error()
+        {
+            int port = ServerFixture.FreePort();
+            ServiceHost host = AppServer.Program.Start(port);
+            KGnWayud client = new KGnWayud();
+            client.Set_Appserver("localhost", port.ToString());
+            object dataOut;
+            string error;
+            Assert.Equal(1, client.ProgramLogin(new object[] { "ana", "" }, out dataOut, out error));
+            Assert.Equal("Login rechazado: usuario o clave vacios", error);
+
+            host.Close();
+            host = AppServer.Program.Start(port);
+            Assert.Equal(0, client.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
+            Assert.Equal(0, dataOut);
+            Assert.NotEmpty(error);
+            host.Close();
+        }
+
+        [Fact]
+        public void Generic_forwards_the_data_and_sends_DBNull_as_one_empty_item()
+        {
+            KGnWayud client = LoggedIn(server.Port);
+            object dataOut;
+            Assert.Equal(2, client.Generic(new object[] { "a", "b" }, out dataOut));
+            Assert.Equal(new object[] { "ana", "", "a", "b" }, dataOut);
+            Assert.Equal(1, client.Generic(DBNull.Value, out dataOut));
+            Assert.Equal(new object[] { "ana", "", "" }, dataOut);
+        }
+
+        [Fact]
+        public void BuscarFechaServidor_returns_the_servers_date()
+        {
+            Assert.True(Math.Abs((LoggedIn(server.Port).BuscarFechaServidor() - DateTime.Now).TotalMinutes) < 1);
+        }
+
+        [Fact]
+        public void ActualizarSalidas_forwards_and_a_fault_arrives_with_its_text()
+        {
+            KGnWayud client = LoggedIn(server.Port);
+            client.ActualizarSalidas("P01");
+            COMException e = Assert.Throws<COMException>(() => client.ActualizarSalidas(""));
+            Assert.Equal("ActualizarSalidas: codigo de programa vacio", e.Message);
+        }
+
+        [Fact]
+        public void BuscarPathProgramaArreglo_returns_a_path_per_program()
+        {
+            object dataOut;
+            LoggedIn(server.Port).BuscarPathProgramaArreglo(new object[] { "P1", "P2" }, "x=1", "A", "ana", out dataOut);
+            Assert.Equal(new object[] { "A/ana/P1?x=1", "A/ana/P2?x=1" }, dataOut);
+        }
+
+        [Fact]
+        public void GenerarRMT_returns_the_servers_count()
+        {
+            Assert.Equal(3, LoggedIn(server.Port).GenerarRMT(new object[] { 1, 2, 3 }));
+        }
+
+        [Fact]
+        public void AsignaEmpresa_sets_the_sessions_company()
+        {
+            KGnWayud client = LoggedIn(server.Port);
+            client.AsignaEmpresa(new object[] { "01" });
+            object dataOut;
+            client.Generic(new object[0], out dataOut);
+            Assert.Equal(new object[] { "ana", "01" }, dataOut);
+        }
+
+        [Fact]
+        public void EjecutarSQL_returns_the_servers_answer()
+        {
+            object dataOut;
+            string error;
+            Assert.Equal(0, LoggedIn(server.Port).EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+            Assert.Equal(new object[] { "ana", "", "select 1" }, dataOut);
+        }
+
+        [Fact]
+        public void Provider_reads_reach_the_server()
+        {
+            KGnWayud client = LoggedIn(server.Port);
+            int recsOut;
+            object parameters = new object[] { "p1", "p2" };
+            Assert.Equal("AS_GetRecords(Clientes,select *,10,p1,p2)", client.AS_GetRecords("Clientes", 10, out recsOut, 0, "select *", ref parameters, ref owner));
+            Assert.Equal(2, recsOut);
+            Assert.Equal("", parameters);
+            Assert.Equal("AS_GetParams(Clientes,)", client.AS_GetParams("Clientes", ref owner));
+            Assert.Equal("AS_RowRequest(Pedidos,2,r1)", client.AS_RowRequest("Pedidos", "r1", 2, ref owner));
+            Assert.Equal("AS_DataRequest(Pedidos,2,d1,d2)", client.AS_DataRequest("Pedidos", new object[] { "d1", "d2" }));
+            Assert.Equal("Clientes,Pedidos", client.AS_GetProviderNames());
+        }
+
+        [Fact]
+        public void Provider_reads_convert_null_DBNull_and_scalar_inputs()
+        {
+            KGnWayud client = LoggedIn(server.Port);
+            int recsOut;
+            object parameters = DBNull.Value;
+            Assert.Equal("AS_GetRecords(Clientes,,10,)", client.AS_GetRecords("Clientes", 10, out recsOut, 0, null, ref parameters, ref owner));
+            Assert.Equal(1, recsOut);
+            parameters = 7;
+            Assert.Equal("AS_GetRecords(Clientes,c,10,7)", client.AS_GetRecords("Clientes", 10, out recsOut, 0, "c", ref parameters, ref owner));
+            Assert.Equal(1, recsOut);
+            Assert.Equal("AS_DataRequest(Pedidos,1,)", client.AS_DataRequest("Pedidos", DBNull.Value));
+        }
+
+        [Fact]
+        public void Provider_writes_return_DBNull_for_null_and_fault_on_an_empty_command()
+        {
+            KGnWayud client = LoggedIn(server.Port);
+            int errorCount;
+            Assert.Equal(DBNull.Value, client.AS_ApplyUpdates("Clientes", "delta", -1, out errorCount, ref owner));
+            Assert.Equal(0, errorCount);
+            object parameters = null;
+            client.AS_Execute("Clientes", "delete", ref parameters, ref owner);
+            COMException e = Assert.Throws<COMException>(() => client.AS_Execute("Clientes", "", ref parameters, ref owner));
+            Assert.Equal("AS_Execute: CommandText vacio", e.Message);
+        }
+
+        [Fact]
+        public void A_dropped_session_logs_in_again_for_the_retried_calls_only()
+        {
+            int port = ServerFixture.FreePort();
+            ServiceHost host = AppServer.Program.Start(port);
+            KGnWayud client = LoggedIn(port);
+            object dataOut;
+            string error;
+            int number;
+            object parameters = new object[] { "p" };
+
+            host.Close();
+            host = AppServer.Program.Start(port);
+            Assert.Equal(0, client.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+            Assert.Equal(new object[] { "ana", "", "select 1" }, dataOut);
+
+            host.Close();
+            host = AppServer.Program.Start(port);
+            Assert.Equal("AS_GetRecords(Clientes,c,1,p)", client.AS_GetRecords("Clientes", 1, out number, 0, "c", ref parameters, ref owner));
+
+            host.Close();
+            host = AppServer.Program.Start(port);
+            Assert.Equal(DBNull.Value, client.AS_ApplyUpdates("Clientes", "delta", -1, out number, ref owner));
+
+            host.Close();
+            host = AppServer.Program.Start(port);
+            COMException e = Assert.Throws<COMException>(() => client.Generic(new object[] { "a" }, out dataOut));
+            Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", e.Message);
+            host.Close();
+        }
+
+        [Fact]
+        public void A_call_before_Set_Appserver_arrives_as_a_COMException()
+        {
+            COMException e = Assert.Throws<COMException>(() => new KGnWayud().BuscarFechaServidor());
+            Assert.StartsWith("System.NullReferenceException", e.Message);
+        }
+
+        [Fact]
+        public void Dispose_closes_the_channel()
+        {
+            KGnWayud client = LoggedIn(server.Port);
+            client.Dispose();
+            COMException e = Assert.Throws<COMException>(() => client.BuscarFechaServidor());
+            Assert.StartsWith("System.ObjectDisposedException", e.Message);
+        }
+    }
+}
