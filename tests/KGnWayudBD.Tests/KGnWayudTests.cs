@@ -49,18 +49,14 @@ namespace KGnWayudBD.Tests
             object dataOut;
             string error;
             Assert.Equal(0, client.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
+            Assert.Equal(new object[] { "ana" }, dataOut);
             return client;
         }
 
         [Fact]
         public void ProgramLogin_returns_the_servers_code_and_data()
         {
-            KGnWayud client = new KGnWayud();
-            client.Set_Appserver("localhost", server.Port.ToString());
-            object dataOut;
-            string error;
-            Assert.Equal(0, client.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
-            Assert.Equal(new object[] { "ana" }, dataOut);
+            LoggedIn(server.Port);
         }
 
         [Fact]
