@@ -20,8 +20,7 @@ namespace AppServer
         public static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8090;
-            Start(port);
-            Console.WriteLine("AppServer listening at net.tcp://localhost:" + port + "/IKGnWayudWCF");
+            Console.WriteLine("AppServer listening at " + Start(port).Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
     }

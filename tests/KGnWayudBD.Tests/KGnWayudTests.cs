@@ -1,5 +1,6 @@
 using KGnWayudBD;
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
@@ -7,44 +8,51 @@ using System.ServiceModel;
 using Xunit;
 namespace KGnWayudBD.Tests
 {
-    public sealed class ServerFixture : IDisposable
+    /// <summary>
+    /// Each test hosts its own stand-in server on a free loopback port, and aborts it at the end:
+    /// under Mono, a listener whose earlier sessions were torn down can stop accepting new ones,
+    /// and closing it can block.
+    /// </summary>
+    public class KGnWayudTests : IDisposable
     {
-        public readonly int Port = FreePort();
-        public readonly ServiceHost Host;
+        readonly int port = FreePort();
+        readonly List<KGnWayud> clients = new List<KGnWayud>();
+        ServiceHost host;
+        object owner;
 
-        public ServerFixture()
+        public KGnWayudTests()
         {
-            Host = AppServer.Program.Start(Port);
+            host = AppServer.Program.Start(port);
         }
 
-        public static int FreePort()
+        static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            int free = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            return port;
+            return free;
         }
 
+        /// <summary>
+        /// Disposes the clients of the test, as a COM client releases them, then stops the host.
+        /// </summary>
         public void Dispose()
         {
-            Host.Close();
+            clients.ForEach(client => client.Dispose());
+            host.Abort();
         }
-    }
 
-    public class KGnWayudTests : IClassFixture<ServerFixture>
-    {
-        readonly ServerFixture server;
-        object owner;
-
-        public KGnWayudTests(ServerFixture server)
+        void Restart()
         {
-            this.server = server;
+            host.Abort();
+            host = AppServer.Program.Start(port);
         }
 
-        static KGnWayud LoggedIn(int port)
+        KGnWayud LoggedIn()
         {
             KGnWayud client = new KGnWayud();
+            clients.Add(client);
             client.Set_Appserver("localhost", port.ToString());
             object dataOut;
             string error;
@@ -56,14 +64,12 @@ namespace KGnWayudBD.Tests
         [Fact]
         public void ProgramLogin_returns_the_servers_code_and_data()
         {
-            LoggedIn(server.Port);
+            LoggedIn();
         }
 
         [Fact]
         public void ProgramLogin_reports_a_refused_login_and_a_transport_error()
         {
-            int port = ServerFixture.FreePort();
-            ServiceHost host = AppServer.Program.Start(port);
             KGnWayud client = new KGnWayud();
             client.Set_Appserver("localhost", port.ToString());
             object dataOut;
@@ -71,18 +77,16 @@ namespace KGnWayudBD.Tests
             Assert.Equal(1, client.ProgramLogin(new object[] { "ana", "" }, out dataOut, out error));
             Assert.Equal("Login rechazado: usuario o clave vacios", error);
 
-            host.Close();
-            host = AppServer.Program.Start(port);
+            Restart();
             Assert.Equal(0, client.ProgramLogin(new object[] { "ana", "secret" }, out dataOut, out error));
             Assert.Equal(0, dataOut);
             Assert.NotEmpty(error);
-            host.Close();
         }
 
         [Fact]
         public void Generic_forwards_the_data_and_sends_DBNull_as_one_empty_item()
         {
-            KGnWayud client = LoggedIn(server.Port);
+            KGnWayud client = LoggedIn();
             object dataOut;
             Assert.Equal(2, client.Generic(new object[] { "a", "b" }, out dataOut));
             Assert.Equal(new object[] { "ana", "", "a", "b" }, dataOut);
@@ -93,13 +97,13 @@ namespace KGnWayudBD.Tests
         [Fact]
         public void BuscarFechaServidor_returns_the_servers_date()
         {
-            Assert.True(Math.Abs((LoggedIn(server.Port).BuscarFechaServidor() - DateTime.Now).TotalMinutes) < 1);
+            Assert.True(Math.Abs((LoggedIn().BuscarFechaServidor() - DateTime.Now).TotalMinutes) < 1);
         }
 
         [Fact]
         public void ActualizarSalidas_forwards_and_a_fault_arrives_with_its_text()
         {
-            KGnWayud client = LoggedIn(server.Port);
+            KGnWayud client = LoggedIn();
             client.ActualizarSalidas("P01");
             COMException e = Assert.Throws<COMException>(() => client.ActualizarSalidas(""));
             Assert.Equal("ActualizarSalidas: codigo de programa vacio", e.Message);
@@ -109,20 +113,20 @@ namespace KGnWayudBD.Tests
         public void BuscarPathProgramaArreglo_returns_a_path_per_program()
         {
             object dataOut;
-            LoggedIn(server.Port).BuscarPathProgramaArreglo(new object[] { "P1", "P2" }, "x=1", "A", "ana", out dataOut);
+            LoggedIn().BuscarPathProgramaArreglo(new object[] { "P1", "P2" }, "x=1", "A", "ana", out dataOut);
             Assert.Equal(new object[] { "A/ana/P1?x=1", "A/ana/P2?x=1" }, dataOut);
         }
 
         [Fact]
         public void GenerarRMT_returns_the_servers_count()
         {
-            Assert.Equal(3, LoggedIn(server.Port).GenerarRMT(new object[] { 1, 2, 3 }));
+            Assert.Equal(3, LoggedIn().GenerarRMT(new object[] { 1, 2, 3 }));
         }
 
         [Fact]
         public void AsignaEmpresa_sets_the_sessions_company()
         {
-            KGnWayud client = LoggedIn(server.Port);
+            KGnWayud client = LoggedIn();
             client.AsignaEmpresa(new object[] { "01" });
             object dataOut;
             client.Generic(new object[0], out dataOut);
@@ -134,14 +138,14 @@ namespace KGnWayudBD.Tests
         {
             object dataOut;
             string error;
-            Assert.Equal(0, LoggedIn(server.Port).EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+            Assert.Equal(0, LoggedIn().EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "ana", "", "select 1" }, dataOut);
         }
 
         [Fact]
         public void Provider_reads_reach_the_server()
         {
-            KGnWayud client = LoggedIn(server.Port);
+            KGnWayud client = LoggedIn();
             int recsOut;
             object parameters = new object[] { "p1", "p2" };
             Assert.Equal("AS_GetRecords(Clientes,select *,10,p1,p2)", client.AS_GetRecords("Clientes", 10, out recsOut, 0, "select *", ref parameters, ref owner));
@@ -156,7 +160,7 @@ namespace KGnWayudBD.Tests
         [Fact]
         public void Provider_reads_convert_null_DBNull_and_scalar_inputs()
         {
-            KGnWayud client = LoggedIn(server.Port);
+            KGnWayud client = LoggedIn();
             int recsOut;
             object parameters = DBNull.Value;
             Assert.Equal("AS_GetRecords(Clientes,,10,)", client.AS_GetRecords("Clientes", 10, out recsOut, 0, null, ref parameters, ref owner));
@@ -170,7 +174,7 @@ namespace KGnWayudBD.Tests
         [Fact]
         public void Provider_writes_return_DBNull_for_null_and_fault_on_an_empty_command()
         {
-            KGnWayud client = LoggedIn(server.Port);
+            KGnWayud client = LoggedIn();
             int errorCount;
             Assert.Equal(DBNull.Value, client.AS_ApplyUpdates("Clientes", "delta", -1, out errorCount, ref owner));
             Assert.Equal(0, errorCount);
@@ -183,32 +187,25 @@ namespace KGnWayudBD.Tests
         [Fact]
         public void A_dropped_session_logs_in_again_for_the_retried_calls_only()
         {
-            int port = ServerFixture.FreePort();
-            ServiceHost host = AppServer.Program.Start(port);
-            KGnWayud client = LoggedIn(port);
+            KGnWayud client = LoggedIn();
             object dataOut;
             string error;
             int number;
             object parameters = new object[] { "p" };
 
-            host.Close();
-            host = AppServer.Program.Start(port);
+            Restart();
             Assert.Equal(0, client.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "ana", "", "select 1" }, dataOut);
 
-            host.Close();
-            host = AppServer.Program.Start(port);
+            Restart();
             Assert.Equal("AS_GetRecords(Clientes,c,1,p)", client.AS_GetRecords("Clientes", 1, out number, 0, "c", ref parameters, ref owner));
 
-            host.Close();
-            host = AppServer.Program.Start(port);
+            Restart();
             Assert.Equal(DBNull.Value, client.AS_ApplyUpdates("Clientes", "delta", -1, out number, ref owner));
 
-            host.Close();
-            host = AppServer.Program.Start(port);
+            Restart();
             COMException e = Assert.Throws<COMException>(() => client.Generic(new object[] { "a" }, out dataOut));
             Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", e.Message);
-            host.Close();
         }
 
         [Fact]
@@ -221,7 +218,7 @@ namespace KGnWayudBD.Tests
         [Fact]
         public void Dispose_closes_the_channel()
         {
-            KGnWayud client = LoggedIn(server.Port);
+            KGnWayud client = LoggedIn();
             client.Dispose();
             COMException e = Assert.Throws<COMException>(() => client.BuscarFechaServidor());
             Assert.StartsWith("System.ObjectDisposedException", e.Message);
