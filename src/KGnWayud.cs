@@ -56,10 +56,9 @@ namespace KGnWayudBD
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            // A result of 1 is treated as a rejected login. ProgramLogin returns 0 on transport
-            // errors, so a second connection failure here is not reported and the retry that
-            // follows hits the broken channel.
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            // A result of 1 is a rejected login. ProgramLogin also returns 0 on a transport error,
+            // with 0 in place of the output array, so that case is a failed login too.
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
             {
                 throw new COMException(g_Txterror);
             }
@@ -318,9 +317,9 @@ namespace KGnWayudBD
         #endregion
         #endregion
         /// <summary>
-        /// Returns 0 with the error text on a transport failure instead of throwing.
-        /// InicializaServer only treats 1 as a failure, so that error is lost there. The input is
-        /// stored before the cast so a later reconnect can replay it.
+        /// Returns 0 with the error text on a transport failure instead of throwing; InicializaServer
+        /// tells that case by the 0 in p_data_out. The input is stored before the cast so a later
+        /// reconnect can replay it.
         /// </summary>
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
