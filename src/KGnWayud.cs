@@ -371,7 +371,7 @@ namespace KGnWayudBD
             // throws outside the try block.
             if (pDataIN is DBNull)
             {
-                optData = (object[])(new object[] { "" });
+                optData = new object[] { "" };
             }
             else
             {
@@ -503,9 +503,7 @@ namespace KGnWayudBD
             {
                 object[] optData = (object[])pDataIN;
 
-                int iret = com.GenerarRMT(optData);
-
-                return iret;
+                return com.GenerarRMT(optData);
             }
             catch (FaultException wf)
             {
