@@ -73,16 +73,16 @@ namespace KGnWayudBD
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
-            object DataEntrada;
+            object DataSalida;
             try
             {
 
-                DataEntrada = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                DataSalida = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
                 // A null result becomes DBNull so the COM caller receives a variant it can test,
                 // not an empty reference.
-                if (DataEntrada == null) { return DBNull.Value; }
-                else { return DataEntrada; }
+                if (DataSalida == null) { return DBNull.Value; }
+                else { return DataSalida; }
             }
             catch (FaultException wf)
             {
@@ -91,18 +91,18 @@ namespace KGnWayudBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                DataEntrada = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                DataSalida = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
-                if (DataEntrada == null) { return DBNull.Value; }
-                else { return DataEntrada; }
+                if (DataSalida == null) { return DBNull.Value; }
+                else { return DataSalida; }
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                DataEntrada = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                DataSalida = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
 
-                if (DataEntrada == null) { return DBNull.Value; }
-                else { return DataEntrada; }
+                if (DataSalida == null) { return DBNull.Value; }
+                else { return DataSalida; }
             }
             catch (Exception e)
             {
@@ -132,15 +132,15 @@ namespace KGnWayudBD
                 oControlDat = new object[1] { Params };
             }
 
-            object xNew;
+            object DataSalida;
             try
             {
 
-                xNew = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oControlDat, ref OwnerData);
+                DataSalida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oControlDat, ref OwnerData);
                 // Params is cleared on return, so any values the server writes back into
                 // oControlDat never reach the caller.
                 Params = "";
-                return xNew;
+                return DataSalida;
             }
             catch (FaultException wf)
             {
@@ -149,16 +149,16 @@ namespace KGnWayudBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                xNew = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oControlDat, ref OwnerData);
+                DataSalida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oControlDat, ref OwnerData);
                 Params = "";
-                return xNew;
+                return DataSalida;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                xNew = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oControlDat, ref OwnerData);
+                DataSalida = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref oControlDat, ref OwnerData);
                 Params = "";
-                return xNew;
+                return DataSalida;
             }
             catch (Exception e)
             {
@@ -430,9 +430,9 @@ namespace KGnWayudBD
 
                 throw new COMException(tex.GetType().FullName + "  " + Message);
             }
-            catch (Exception cex)
+            catch (Exception e)
             {
-                throw new COMException(cex.GetType().FullName + "  " + cex.Message);
+                throw new COMException(e.GetType().FullName + "  " + e.Message);
             }
         }
 
