@@ -616,7 +616,7 @@ namespace KGnWayudBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            com = new KactusDiscovery.ServiceWrapper<KGnWayudBD.ServiceReference.IKGnWayudWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKGnWayudWCF>(valueA, valueB).Channel;
         }
 
 
@@ -632,7 +632,7 @@ namespace KGnWayudBD
         {
             if (com != null)
             {
-                if (((IClientChannel)com).State == System.ServiceModel.CommunicationState.Faulted)
+                if (((IClientChannel)com).State == CommunicationState.Faulted)
                 {
                     ((IClientChannel)com).Abort();
                 }
